@@ -16,6 +16,7 @@ public static class Example
     public static Collider2D FinishLine;
     public static Image[] ControlButtons;
     public static Text Score;
+    private static bool ControlButtonsShown => ControlButtons.All(image => image.enabled);
 
     public static void Main()
     {
@@ -83,16 +84,15 @@ public static class Example
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string verb = words.Length is 1 or 2 ? words[0] : "", arg = words.Length == 2 ? words[1] : null;
         var player = Rider.GetComponent<PlayerMovement>();
-        bool controls = ControlButtons.All(image => image.enabled);
         string touch = arg == "on" ? "Enter2D" : "Exit2D";
         var ground = new Collision2D(Level.GetComponent<Collider2D>());
         // A click, or what the physics step reports, is handled before one frame runs.
         Action handled = (verb, arg) switch
         {
-            ("press", "left") when controls => player.RotateLeftButtonDown,
-            ("press", "right") when controls => player.RotateRightButtonDown,
-            ("release", "left") when controls => player.RotateLeftButtonUp,
-            ("release", "right") when controls => player.RotateRightButtonUp,
+            ("press", "left") when ControlButtonsShown => player.RotateLeftButtonDown,
+            ("press", "right") when ControlButtonsShown => player.RotateRightButtonDown,
+            ("release", "left") when ControlButtonsShown => player.RotateLeftButtonUp,
+            ("release", "right") when ControlButtonsShown => player.RotateRightButtonUp,
             ("click", "start") when StartButton.activeSelf => player.Play,
             ("click", "restart") when RestartButton.activeSelf => player.ReloadScene,
             ("press" or "release", "left" or "right") or ("click", "start" or "restart") => () => { },
@@ -137,7 +137,7 @@ public static class Example
         return string.Format(CultureInfo.InvariantCulture,
             "{0} | start button {1} | control buttons {2} | restart button {3} | rider ({4:0.##}, {5:0.##}) at {6:0.##}° "
             + "| camera ({7:0.##}, {8:0.##}, {9:0.##}) | level speed {10} | playing: {11}",
-            Score.text, Shown(StartButton.activeSelf), Shown(ControlButtons.All(image => image.enabled)), Shown(RestartButton.activeSelf),
+            Score.text, Shown(StartButton.activeSelf), Shown(ControlButtonsShown), Shown(RestartButton.activeSelf),
             rider.x, rider.y, Rider.transform.rotation.eulerAngles.z, camera.x, camera.y, camera.z,
             Level.GetComponent<SurfaceEffector2D>().speed, string.Join(", ", playing));
     }
