@@ -221,13 +221,12 @@ public class PlayerMovement : MonoBehaviour
         //Both a left and a right spin will get you a point
         if (YouMadeARightSpin() || YouMadeALeftSpin())
         {
-            mSpinSound.Play();
-            mSpinEffect.Play();
-
             //Count the spin, but make sure you don't count the same one multiple times
             if (mOldSpinsCount > SpinsCount)
             {
                 SpinsCount = mOldSpinsCount;
+                mSpinSound.Play();
+                mSpinEffect.Play();
             }
         }
         else
