@@ -35,9 +35,9 @@ public class CrashDetection : MonoBehaviour
     {
         // Looks the rider up by name, so renaming that object in the scene leaves both references
         // null.
-        GameObject head = GameObject.Find("PLAYER_SnowFlier");
-        mPlayerMovementScript = head.GetComponent<PlayerMovement>();
-        mRigidBody = head.GetComponent<Rigidbody2D>();
+        GameObject player = GameObject.Find("PLAYER_SnowFlier");
+        mPlayerMovementScript = player.GetComponent<PlayerMovement>();
+        mRigidBody = player.GetComponent<Rigidbody2D>();
     }
 
     private void OnCollisionEnter2D(Collision2D other)
